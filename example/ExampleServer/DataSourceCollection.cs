@@ -1,0 +1,8 @@
+using Atlas.SoftwareConfiguration.DataServer.Shared;
+
+namespace ExampleServer
+{
+    public class DataSourceCollection : BaseConfigurationElementCollection<DataSourceElement>
+    {
+    }
+}
