@@ -20,8 +20,8 @@ namespace ExampleServer
             }
 
             ConfigFileWriter writer = new ConfigFileWriter(Constants.GetDataFilesFolderPath(), "ExampleServer.config");
-            writer.WriteOrUpdateAppSetting("ServerName", "example");
-            writer.WriteOrUpdateAppSetting("MaxConnections", 8);
+            writer.WriteOrUpdateAppSetting("ServerName", Environment.MachineName);
+            writer.WriteOrUpdateAppSetting("ProcessId", Process.GetCurrentProcess().Id);
             Configuration settings = new ConfigFileWriter(Constants.GetDataFilesFolderPath(), "ExampleServer.config").ConfigurationInstance;
             Console.WriteLine("Settings file {0}:", settings.FilePath);
             foreach (KeyValueConfigurationElement setting in settings.AppSettings.Settings)
