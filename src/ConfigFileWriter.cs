@@ -88,8 +88,7 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared
         }
 
         /// <summary>
-        /// Throws only when the file could not be opened. Any failure while saving is swallowed,
-        /// and an empty key writes nothing.
+        /// Throws when the file could not be opened or saved, and an empty key writes nothing.
         /// </summary>
         public void WriteOrUpdateAppSetting(string key, string value)
         {
@@ -119,8 +118,9 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared
                     _config.Save(ConfigurationSaveMode.Modified);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                throw new InvalidOperationException("Configuration could not be saved", ex);
             }
         }
 

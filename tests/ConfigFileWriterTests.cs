@@ -25,10 +25,16 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared.Tests
         }
 
         [Fact]
-        public void AnEmptyFolderOrFileNameMakesWritesThrow()
+        public void AnEmptyFolderOrFileNameOrALockedFileMakesWritesThrow()
         {
             Assert.Throws<InvalidOperationException>(() => new ConfigFileWriter(string.Empty, "server.config").WriteOrUpdateAppSetting("Name", "x"));
             Assert.Throws<InvalidOperationException>(() => new ConfigFileWriter(_folder, string.Empty).WriteOrUpdateAppSetting("Name", "x"));
+
+            ConfigFileWriter writer = new ConfigFileWriter(_folder, "server.config");
+            using (new FileStream(Path.Combine(_folder, "server.config"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.Throws<InvalidOperationException>(() => writer.WriteOrUpdateAppSetting("Name", "lost"));
+            }
         }
 
         [Fact]
