@@ -60,10 +60,11 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared
 
         public bool Remove(TConfigurationElementType configurationElement)
         {
-            // Removal is by key, not by reference, and the method returns true even when nothing
-            // matched.
+            // Removal is by key, not by reference, and the method returns whether an element was
+            // removed.
+            int count = Count;
             BaseRemove(GetElementKey(configurationElement));
-            return true;
+            return Count < count;
         }
 
         bool ICollection<TConfigurationElementType>.IsReadOnly

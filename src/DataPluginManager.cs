@@ -133,15 +133,15 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared
                         p.UnInitialize();
                         list.Add(p);
                     }
-
-                    foreach (var p in list)
-                    {
-                        m_initializedPlugins.Remove(p);
-                    }
                 }
                 catch (Exception ex)
                 {
                     LoggerHelper.WriteMessage("Plugin uninitialization exception " + ex.Message, EventSeverity.Error);
+                }
+
+                foreach (var p in list)
+                {
+                    m_initializedPlugins.Remove(p);
                 }
             }
         }
