@@ -56,7 +56,7 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared
                 {
                     // A serializer behaviour is created only when an operation lacks one. Any
                     // surrogate already set on it is overwritten.
-                    DataContractSerializerOperationBehavior operationBehaviour = operation.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior operationBehaviour = operation.Behaviors.Find<DataContractSerializerOperationBehavior>();
 
                     if (operationBehaviour == null)
                     {
