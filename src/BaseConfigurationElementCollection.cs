@@ -54,8 +54,7 @@ namespace Atlas.SoftwareConfiguration.DataServer.Shared
         public void CopyTo(TConfigurationElementType[] array, int arrayIndex)
         {
             // Array covariance lets the typed array be passed as ConfigurationElement[].
-            ConfigurationElement[] p = array;
-            base.CopyTo(p, arrayIndex);
+            base.CopyTo(array, arrayIndex);
         }
 
         public bool Remove(TConfigurationElementType configurationElement)
